@@ -1,0 +1,8 @@
+using System;
+
+namespace EnCore
+{
+	public interface ITimer : IDisposable
+	{
+	}
+}
