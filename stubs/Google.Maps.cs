@@ -76,7 +76,7 @@ namespace Google.Maps
 
 	public class CameraPosition
 	{
-		public CameraPosition(CLLocationCoordinate2D target, float zoom, double bearing, double viewingAngle)
+		public CameraPosition(CLLocationCoordinate2D target, float zoom, double bearing, double tilt)
 		{
 			Target = target;
 			Zoom = zoom;
