@@ -142,6 +142,10 @@ namespace Tests
 			var map = Bind();
 			map.DidFinishTileRendering(_map);
 			var marker = _map.Markers[0];
+			_map.MyLocationEnabled = true;
+			map.DidTapMyLocationButton(_map);
+			Assert.Null(_frame.UserLocation);
+			_map.MyLocationEnabled = false;
 			_map.MyLocation = new CLLocation(7, 8);
 
 			map.TappedMarker(_map, marker);

@@ -97,9 +97,9 @@ namespace EnCore.Maps.iOS.GoogleMaps
 
             public override bool DidTapMyLocationButton(MapView mapView)
             {
-                if (mapView.MyLocationEnabled)
+                if (mapView.MyLocationEnabled && mapView.MyLocation != null)
                 {
-                    // The location is read only while the location layer is on.
+                    // The location is read only while the location layer is on and has a fix.
                     Frame.UserLocation = mapView.MyLocation.Coordinate.ConvertLocation();
                 }
                 return false;
@@ -203,10 +203,8 @@ namespace EnCore.Maps.iOS.GoogleMaps
 
         void UpdateViewPort()
         {
-            if (!IsBinded)
-            {
-                if (Frame.ViewPort.Center.Undefined) return;
-            }
+            if (!IsBinded) return;
+            if (Frame.ViewPort.Center.Undefined) return;
             var vr = View.Projection.VisibleRegion;
             var bl = vr.FarRight;
             var tr = vr.NearLeft;
