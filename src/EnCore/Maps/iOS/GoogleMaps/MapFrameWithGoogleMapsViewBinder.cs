@@ -135,7 +135,7 @@ namespace EnCore.Maps.iOS.GoogleMaps
 		INotifyCollectionChanged _itemsSource;
         IMapFrameToMapViewAdapter _adapter;
         ITimer _timer;
-        bool _refreshSheduled;
+        bool _refreshScheduled;
         Dictionary<object, Marker> _annotations;
         MapViewDelegate _delegate;
 
@@ -210,9 +210,9 @@ namespace EnCore.Maps.iOS.GoogleMaps
             var tr = vr.NearLeft;
             Frame.HeightToWidthAspect = Math.Abs(bl.Longitude - tr.Longitude) / Math.Abs(bl.Latitude - tr.Latitude);
             var minPoint = Frame.ViewPort.TopLeft;
-            var maxPoitn = Frame.ViewPort.BottomRight;
-            bl = new CLLocationCoordinate2D(minPoint.Latitude, maxPoitn.Longitude);
-            tr = new CLLocationCoordinate2D(maxPoitn.Latitude, minPoint.Longitude);
+            var maxPoint = Frame.ViewPort.BottomRight;
+            bl = new CLLocationCoordinate2D(minPoint.Latitude, maxPoint.Longitude);
+            tr = new CLLocationCoordinate2D(maxPoint.Latitude, minPoint.Longitude);
             try
             {
                 // The corners are rebuilt from the model rectangle; any error while fitting the
@@ -226,12 +226,12 @@ namespace EnCore.Maps.iOS.GoogleMaps
         void OnFrameItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
 		{
             // Many collection changes in one pass cause a single rebuild on the UI thread.
-            if (_refreshSheduled) return;
-            _refreshSheduled = true;
+            if (_refreshScheduled) return;
+            _refreshScheduled = true;
             RunOnUIThread(() =>
             {
                 if (!IsBinded) return;
-                if (_refreshSheduled)
+                if (_refreshScheduled)
 					UpdateMapItems();
             });
         }
@@ -254,7 +254,7 @@ namespace EnCore.Maps.iOS.GoogleMaps
         {
             // The flag is cleared first so changes that come during the rebuild schedule a new
             // one.
-            _refreshSheduled = false;
+            _refreshScheduled = false;
             if (!IsBinded) return;
             if (_annotations == null)
             {
