@@ -143,7 +143,7 @@ namespace EnCore.Maps.iOS.GoogleMaps
 		{
             _adapter = Frame.As<IMapFrameToMapViewAdapter>() ?? new DefaultMapFrameToMapViewAdapter();
 			// A zero view width makes this ratio infinity or NaN rather than throwing.
-			Frame.HeightToWidthAspect = (double)View.Bounds.Height / (double)View.Bounds.Width;
+			Frame.HeightToWidthAspect = View.Bounds.Height / View.Bounds.Width;
 			Frame.PropertyChanged += OnFramePropertyChanged;
 			SubscribeItemsChanged();
             // The first item, zoom and center push waits for the first tile render.
@@ -217,8 +217,7 @@ namespace EnCore.Maps.iOS.GoogleMaps
             {
                 // The corners are rebuilt from the model rectangle; any error while fitting the
                 // camera is swallowed and leaves the camera as it was.
-                var u = CameraUpdate.FitBounds(new CoordinateBounds(bl, tr), 0);
-                MapViewAnimation.Animate(View, u);
+                MapViewAnimation.Animate(View, CameraUpdate.FitBounds(new CoordinateBounds(bl, tr), 0));
             }
             catch { }
         }
